@@ -70,9 +70,9 @@ public class Bullet : MonoBehaviour
 		
 		Vector3 resultPosition = lastPos + transform.forward * dx;
 		
-		// RaycastAll returns hits in no fixed order, so the nearer of two hits is not always
-		// handled first.
+		// RaycastAll returns hits in no fixed order, so they are sorted to handle the nearest first.
 		RaycastHit[] hits = Physics.RaycastAll(lastPos, transform.forward, dx, ShootableLayers.LayerMask);
+		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 		
 		for(int i = 0; i < hits.Length; i ++)
 		{

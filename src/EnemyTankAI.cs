@@ -21,6 +21,7 @@ public class EnemyTankAI : MonoBehaviour
     public Tank[] enemies = null;
     private Tank targetEnemie = null;
     public Tank tank;
+    public bool isFriend;
     public float attackShootingDistance;
     public float defendShootingDistance;
 
@@ -39,6 +40,17 @@ public class EnemyTankAI : MonoBehaviour
         target = go.transform;
         tank = this.gameObject.GetComponent<Tank>();
         nmp = new NavMeshPath();
+        tank.OnDestroying = new Tank.HPDelegate(OnDestroying);
+    }
+
+    /// <summary>
+    /// Reports the tank's end to the battle, stops the chassis and removes the driver.
+    /// </summary>
+    void OnDestroying()
+    {
+        Battle.Instance.RemoveTank(isFriend);
+        tank.body.chassis.ExternalInput(0, 0);
+        Destroy(this);
     }
 
   
@@ -50,13 +62,13 @@ public class EnemyTankAI : MonoBehaviour
         {
             timer -= Time.fixedDeltaTime;
         }
-        // enemies must be non-null and hold at least one tank, or this indexing throws.
-        Tank nearTank = enemies[0];
-        float nearTankDistance = Vector2.Distance(transform.position, enemies[0].transform.position);
-        for (int i = 1; i < enemies.Length; i++)
+        // Destroyed tanks are skipped; with none left there is no target.
+        Tank nearTank = null;
+        float nearTankDistance = float.MaxValue;
+        for (int i = 0; i < enemies.Length; i++)
         {
             if (enemies[i].Destroyed) continue;
-            float newDistance = Vector2.Distance(transform.position, enemies[i].transform.position);
+            float newDistance = Vector3.Distance(transform.position, enemies[i].transform.position);
             if (newDistance < nearTankDistance)
             {
                 nearTankDistance = newDistance;

@@ -54,6 +54,8 @@ public class Game : MonoBehaviour {
 	{
 		Instance = this;
 		state = GameState.None;
+		if (Sounds.MusicEnabled)
+			audioSource.Play ();
 
 	}
 

@@ -19,10 +19,10 @@ public class Gun : MonoBehaviour
     public float aimingSpeed = 5;
 
     /// <summary>
-    /// The base dispersion is scaled by 1 plus the temporary penalties. angularVelocity is added
-    /// directly, while addingAngularVelocityDispersionKoeff is never included.
+    /// The base dispersion is scaled by 1 plus the temporary penalties for turning the turret and
+    /// gun, driving and turning the hull.
     /// </summary>
-    public float Dispersion { get { return dispersion * (1 + addingTurretDispersionKoeff + addingGunDispersionKoeff + addingVelocityDispersionKoeff + angularVelocity);} }
+    public float Dispersion { get { return dispersion * (1 + addingTurretDispersionKoeff + addingGunDispersionKoeff + addingVelocityDispersionKoeff + addingAngularVelocityDispersionKoeff);} }
     
     public bool Ready{ get{ return ready; }  }
 

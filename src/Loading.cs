@@ -34,6 +34,9 @@ public class Loading : MonoBehaviour {
 			// Async progress stops at 0.9 until activation, so scaling by 1.111111 makes the bar
 			// reach full.
 			loadingBar.fillAmount = Mathf.Clamp01(asyncOp.progress * 1.111111f);
+			// With waitTapIfEnd the loaded map waits for TapToContinue, whose button shows now.
+			if (waitTapIfEnd && asyncOp.progress >= 0.9f)
+				button.SetActive(true);
 		}
 	}
 
@@ -43,7 +46,7 @@ public class Loading : MonoBehaviour {
 	IEnumerator LoadGame(string lvl)
 	{
 		asyncOp = Application.LoadLevelAsync ("Game_" + lvl);
-		asyncOp.allowSceneActivation = true;
+		asyncOp.allowSceneActivation = !waitTapIfEnd;
 		yield return asyncOp;
 	}
 
@@ -51,5 +54,6 @@ public class Loading : MonoBehaviour {
 
 	public void TapToContinue()
 	{
+		asyncOp.allowSceneActivation = true;
 	}
 }

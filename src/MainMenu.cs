@@ -22,9 +22,12 @@ public class MainMenu : MonoBehaviour {
 
 	void Start () 
 	{
-		// Only the sound buttons are synced here; music buttons keep their scene state.
 		soundButtonOn.SetActive (Sounds.SoundEnabled);
 		soundButtonOff.SetActive (!Sounds.SoundEnabled);
+		musicButtonOn.SetActive (Sounds.MusicEnabled);
+		musicButtonOff.SetActive (!Sounds.MusicEnabled);
+		if (Sounds.MusicEnabled)
+			audioSource.Play ();
 	}
 
 
@@ -89,6 +92,7 @@ public class MainMenu : MonoBehaviour {
 		musicButtonOn.SetActive (false);
 		musicButtonOff.SetActive (true);
 		Sounds.MusicEnabled = false;
+		audioSource.Stop ();
 	}
 
 
@@ -99,6 +103,7 @@ public class MainMenu : MonoBehaviour {
 		musicButtonOn.SetActive (true);
 		musicButtonOff.SetActive (false);
 		Sounds.MusicEnabled = true;
+		audioSource.Play ();
 	}
 
 

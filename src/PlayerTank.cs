@@ -43,6 +43,7 @@ public class PlayerTank : MonoBehaviour
 	{
 		Destroy(tuc);
 		Destroy(tus);
+		Game.Instance.shootButton.onClick.RemoveListener(tus.Shot);
 
 		tank.body.chassis.ExternalInput(0f, 0f);
 

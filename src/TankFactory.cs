@@ -34,8 +34,7 @@ public class TankFactory : MonoBehaviour
         int enemNum = num;
 
         // This starts at index 0 to 2, so enemyPoints needs at least 3 entries. The walk goes
-        // downward and wraps at index 0, never at below 0, so index 0 is only ever filled as the
-        // starting slot.
+        // downward and wraps below index 0 to the last slot.
         int enmesPos = Random.Range(0, 3);
         while (enemNum > 0)
         {
@@ -44,7 +43,7 @@ public class TankFactory : MonoBehaviour
             // needs at least two entries.
             enemiesArr[enmesPos] = 1;
 
-            if ((--enmesPos) <= 0)
+            if ((--enmesPos) < 0)
             {
                 enmesPos = enemiesArr.Length - 1;
             }
@@ -60,7 +59,7 @@ public class TankFactory : MonoBehaviour
             enemNum--;
             friendsArr[enmesPos] = 1;
 
-            if ((--enmesPos) <= 0)
+            if ((--enmesPos) < 0)
             {
                 enmesPos = friendsArr.Length - 1;
             }
@@ -93,7 +92,7 @@ public class TankFactory : MonoBehaviour
 
         for (int i = 0; i < enemies.Length; i++)
         {
-            CarAI ai = enemies[i].gameObject.AddComponent<CarAI>();
+            EnemyTankAI ai = enemies[i].gameObject.AddComponent<EnemyTankAI>();
             ai.tank = enemies[i];
             ai.isFriend = false;
 
@@ -106,7 +105,7 @@ public class TankFactory : MonoBehaviour
 
         for (int i = 0; i < friends.Length; i++)
         {
-            CarAI ai = friends[i].gameObject.AddComponent<CarAI>();
+            EnemyTankAI ai = friends[i].gameObject.AddComponent<EnemyTankAI>();
             ai.tank = friends[i];
             ai.isFriend = true;
             ai.enemies = enemies;

@@ -11,7 +11,7 @@ public class TankUserShooting : MonoBehaviour
 
     private void Awake ()
     {
-        // The listener is added here and never removed.
+        // The listener is removed by PlayerTank.OnDestroying when the tank is destroyed.
         Game.Instance.shootButton.onClick.AddListener(Shot);
 
         aimRectTransform = Game.Instance.aimTransform;

@@ -43,6 +43,9 @@ namespace UnityStandardAssets.Cameras
         private float mouseSensity;
         private Vector2 lastPosition;
 
+        public Vector3 lastCameraPosition;
+        public Vector3 lastCameraForward;
+
         public Camera cam;
         public ProtectCameraFromWallClip camScript;
         //zooms
