@@ -64,6 +64,11 @@ namespace UnityEngine
         /// <summary>Clears every object, timer and input, as a fresh start of the player does.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects = new List<GameObject>();
             coroutines.Clear(); asyncOps.Clear(); doomed.Clear();
             pendingScene = null; quit = false; loadedScene = "";
@@ -345,7 +350,7 @@ namespace UnityEngine
 
         static bool Serialized(FieldInfo f, bool engineType)
         {
-            if (f.IsStatic || f.IsNotSerialized || f.IsInitOnly) return false;
+            if (f.IsStatic || (f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) return false;
             return engineType || f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
