@@ -35,9 +35,18 @@ public static class Commands
         foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
         {
             if (b.gameObject.name != name) continue;
-            if (b.interactable) b.onClick.Invoke();
-            else Host.Print(name + " is not interactable");
+            string scene = Application.loadedLevelName;
+            try
+            {
+                if (b.interactable) b.onClick.Invoke();
+                else Host.Print(name + " is not interactable");
+            }
+            catch (Exception e)
+            {
+                Host.Print("Exception in " + name + ": " + e);
+            }
             Host.Frame();
+            if (scene != Application.loadedLevelName) Host.Frame(); // the new scene's first frame
             return;
         }
         Host.Print("no button " + name);
