@@ -10,7 +10,6 @@ public class MenuTests
         Play.Start("StartMenu");
         PlayerPrefs.SetInt("Coins", coins);
         Commands.Click("Start");
-        Host.Frame();
     }
 
     static string Text(string name) { return Play.Active(name).GetComponent<Text>().text; }
@@ -25,7 +24,6 @@ public class MenuTests
         Play.Restart("StartMenu");
         Assert.Equal(40, PlayerPrefs.GetInt("Coins"));
         Commands.Click("Start");
-        Host.Frame();
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Play.Restart("StartMenu");
         Commands.Click("Exit");
@@ -156,10 +154,9 @@ public class MenuTests
     {
         Menu();
         Commands.Click("Fight");
-        Host.Frame();
         Assert.Equal("Loading", Application.loadedLevelName);
         Image bar = Play.Active("LoadingBar").GetComponent<Image>();
-        Host.Run(0.1f);
+        Host.Run(0.04f);
         Assert.InRange(bar.fillAmount, 0.1f, 0.9f);
         Host.Run(0.5f);
         Assert.StartsWith("Game_", Application.loadedLevelName);
@@ -174,7 +171,6 @@ public class MenuTests
         Host.Run(2);
         Assert.Equal("Loading", Application.loadedLevelName);
         Commands.Click("TapToContinue");
-        Host.Frame();
         Assert.StartsWith("Game_", Application.loadedLevelName);
     }
 }
