@@ -96,7 +96,6 @@ namespace UnityEngine
     {
         public Vector3 impulse;
         public Collider collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public static class Physics
