@@ -35,7 +35,7 @@ public static class Commands
         foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
         {
             if (b.gameObject.name != name) continue;
-            string scene = Application.loadedLevelName;
+            int loads = Host.sceneLoads;
             try
             {
                 if (b.interactable) b.onClick.Invoke();
@@ -46,7 +46,7 @@ public static class Commands
                 Host.Print("Exception in " + name + ": " + e);
             }
             Host.Frame();
-            if (scene != Application.loadedLevelName) Host.Frame(); // the new scene's first frame
+            if (loads != Host.sceneLoads) Host.Frame(); // the new scene's first frame
             return;
         }
         Host.Print("no button " + name);

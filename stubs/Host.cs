@@ -39,6 +39,8 @@ namespace UnityEngine
         /// <summary>While true (a scene or a resource being built) added components are not woken.</summary>
         public static bool building;
         public static bool quit;
+        /// <summary>How many scenes have been loaded since the start.</summary>
+        public static int sceneLoads;
         /// <summary>Every line printed: logs, sounds, ads, scene loads and quit.</summary>
         public static List<string> log = new List<string>();
         public static List<Exception> errors = new List<Exception>();
@@ -277,6 +279,7 @@ namespace UnityEngine
                     if (go.transform.parent == null && !go.keep) DestroyNow(go);
                 asyncOps.Clear(); doomed.Clear();
                 loadedScene = name;
+                sceneLoads++;
                 Print("scene: " + name);
                 building = true;
                 try { scenes[name](); }
