@@ -18,15 +18,13 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string scene;
         public bool allowSceneActivation = true;
@@ -43,7 +41,6 @@ namespace UnityEngine
         public static int sceneLoads;
         /// <summary>Every line printed: logs, sounds, ads, scene loads and quit.</summary>
         public static List<string> log = new List<string>();
-        public static List<Exception> errors = new List<Exception>();
         public static bool echo = true;
 
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -74,7 +71,7 @@ namespace UnityEngine
             objects = new List<GameObject>();
             coroutines.Clear(); asyncOps.Clear(); doomed.Clear();
             pendingScene = null; quit = false; loadedScene = "";
-            log.Clear(); errors.Clear();
+            log.Clear();
             Time.Reset(); Input.Reset(); Physics.Reset(); Resources.Reset();
         }
 
@@ -132,7 +129,6 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                errors.Add(e.InnerException);
                 Print("Exception in " + b.GetType().Name + "." + name + ": " + e.InnerException);
             }
         }
@@ -223,8 +219,7 @@ namespace UnityEngine
                 if (c.owner.destroyed) { coroutines.Remove(c); continue; }
                 if (c.frame == Time.frameCount || !c.owner.gameObject.activeInHierarchy) continue;
                 bool ready = c.wait is WaitForSeconds ? Time.time >= c.resumeAt
-                    : c.wait is AsyncOperation op ? op.isDone
-                    : c.wait is Coroutine inner ? inner.done : true;
+                    : c.wait is AsyncOperation op ? op.isDone : true;
                 if (!ready) continue;
                 Step(c);
                 if (c.done) coroutines.Remove(c);
