@@ -16,5 +16,6 @@ public static class Program
         {
             Commands.Run(line);
         }
+        PlayerPrefs.Save();
     }
 }

@@ -47,7 +47,7 @@ public class MainMenu : MonoBehaviour {
 		}
 
 		// Escape (the Android back key) quits from the main menu.
-		if(Input.GetKeyUp(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 			Application.Quit();
 	}
 

@@ -106,7 +106,7 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
-    /// <summary>Saved to a file (path), so the next start sees the values.</summary>
+    /// <summary>Saved to a file (path) on Save and when the application quits, so the next start sees the values.</summary>
     public static class PlayerPrefs
     {
         public static string path = Path.Combine(AppContext.BaseDirectory, "playerprefs.txt");
@@ -149,8 +149,10 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(string name) { return Host.LoadSceneAsync(name); }
         public static void Quit()
         {
+            if (Host.quit) return;
             Host.Print("quit");
             Host.quit = true;
+            PlayerPrefs.Save();
         }
     }
 

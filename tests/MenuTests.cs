@@ -147,6 +147,10 @@ public class MenuTests
         Commands.Click("AddCoins");
         Assert.Equal(400, PlayerPrefs.GetInt("Coins"));
         Assert.Equal("400", Text("Coins"));
+        Commands.Click("Quit");
+        Play.Restart("StartMenu");
+        Commands.Click("Start");
+        Assert.Equal("400", Text("Coins"));
     }
 
     [Fact]

@@ -122,10 +122,12 @@ public class RuleTests
         Game.Instance.state = Game.GameState.Lose;
         Commands.Key(KeyCode.Escape);
         Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.False(Host.quit);
         Play.Restart("Game_0");
         Game.Instance.Win();
         Commands.Key(KeyCode.Escape);
         Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.False(Host.quit);
     }
 
     [Fact]
