@@ -59,6 +59,11 @@ public class Hangar : MonoBehaviour
 
     void MoveToCurrentTank()
     {
+        if (currentTankNum != 0)
+        {
+            prevButton.interactable = false;
+            nextButton.interactable = false;
+        }
         for (int i = 0; i < tanksList.Count; i++)
         {
             var pos = tanksList[i].transform.position;
@@ -185,9 +190,10 @@ public class Hangar : MonoBehaviour
     public void NextTank()
     {
         ResetUpgradeButtonsState();
-        // Disabled until the slide tween completes, so repeated taps cannot run currentTankNum
-        // past the list.
+        // Both arrows are disabled until the slide tween completes, so repeated taps cannot run
+        // currentTankNum past the list or start a slide from a mid-slide position.
         nextButton.interactable = false;
+        prevButton.interactable = false;
         currentTankNum++;
         ChangeDetailsCost(currentTankNum);
         PlayerPrefs.SetInt("CurrentTank", currentTankNum);
@@ -207,6 +213,7 @@ public class Hangar : MonoBehaviour
     {
         ResetUpgradeButtonsState();
         prevButton.interactable = false;
+        nextButton.interactable = false;
         currentTankNum--;
         ChangeDetailsCost(currentTankNum);
         PlayerPrefs.SetInt("CurrentTank", currentTankNum);

@@ -84,8 +84,8 @@ public class TankUserShooting : MonoBehaviour
 
             aimRectTransform.anchoredPosition = aimPosition2d;
             float delta = Vector2.Distance(aimPosition2d, aimBounds2d);
-            // The reticle ring's diameter is set to the projected spread radius.
-            aimBoundsRectTransform.sizeDelta = new Vector2(delta, delta);
+            // The reticle ring's diameter is twice the projected spread radius.
+            aimBoundsRectTransform.sizeDelta = new Vector2(delta * 2, delta * 2);
         }
     }
 

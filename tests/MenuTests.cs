@@ -95,12 +95,16 @@ public class MenuTests
         Assert.Equal("500", Text("TankPrice"));
         Assert.Null(Play.Active("Fight"));
         Commands.Click("NextTank");
+        Host.Run(0.2f);
+        Commands.Click("PrevTank");
         Host.Run(0.6f);
+        Assert.Equal(0, hangar.tanksList[2].transform.localPosition.x, 2);
         Assert.False(next.interactable);
         float turn = hangar.tanksList[2].transform.eulerAngles.y;
         Host.Run(1.5f);
         Assert.NotEqual(turn, hangar.tanksList[2].transform.eulerAngles.y);
         Play.Restart("MainMenu");
+        Commands.Click("PrevTank");
         Host.Run(0.6f);
         Assert.Equal(0, Play.One<Hangar>().tanksList[2].transform.localPosition.x, 2);
     }
