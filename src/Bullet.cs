@@ -138,12 +138,12 @@ public class Bullet : MonoBehaviour
 
 						Tank tank = hits[i].collider.gameObject.transform.root.gameObject.GetComponent<Tank>();
 
-						GameObject particle = (GameObject)GameObject.Instantiate(characteristics.hitParticlePref, hits[i].point, Quaternion.identity);
+						GameObject particle = GameObject.Instantiate(characteristics.hitParticlePref, hits[i].point, Quaternion.identity);
 
 						particle.transform.LookAt(particle.transform.position + hits[i].normal);
 						
 						//создаем декаль
-						GameObject decalObj = (GameObject)GameObject.Instantiate(characteristics.decalPref, hits[i].point, transform.rotation);
+						GameObject decalObj = GameObject.Instantiate(characteristics.decalPref, hits[i].point, transform.rotation);
 						
 						Decal script = decalObj.GetComponent<Decal>();
 

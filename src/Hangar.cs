@@ -43,8 +43,8 @@ public class Hangar : MonoBehaviour
         coinCount = PlayerPrefs.GetInt("Coins", 0);
         coinsText.text = coinCount.ToString();
 
-        nextButton = nextTankButton.GetComponent<Button>() as Button;
-        prevButton = prevTankButton.GetComponent<Button>() as Button;
+        nextButton = nextTankButton.GetComponent<Button>();
+        prevButton = prevTankButton.GetComponent<Button>();
         CheckButtonAccessibility();
 
         // Child 0 of the details panel is the gun row and child 1 the turret row. Each row's child

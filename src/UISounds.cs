@@ -25,7 +25,7 @@ public class UISounds : MonoBehaviour {
 	{
 		// Spawns the "UISounds" prefab from Resources; its Awake may already set Instance before
 		// the assignment below.
-		GameObject go = (GameObject)Instantiate (Resources.Load<GameObject> ("UISounds"));
+		GameObject go = Instantiate (Resources.Load<GameObject> ("UISounds"));
 		Instance = go.GetComponent<UISounds> ();
 		DontDestroyOnLoad (go);
 	}
