@@ -176,7 +176,7 @@ public class Bullet : MonoBehaviour
 
 							if(Sounds.SoundEnabled)
 							{
-								AudioSource audio = CreateAudioSource("hitSound", 60f, 1.0f, Resources.Load<AudioClip>("Sounds/metal_hit"), false, true, true);
+								CreateAudioSource("hitSound", 60f, 1.0f, Resources.Load<AudioClip>("Sounds/metal_hit"), false, true, true);
 							}
 
 							// After a ricochet the loop stops, and the bullet moves to the hit
@@ -209,7 +209,7 @@ public class Bullet : MonoBehaviour
 							tank.Damage(0);
 							if(Sounds.SoundEnabled)
 							{
-								AudioSource audio = CreateAudioSource("hitSound", 60f, 1.0f, Resources.Load<AudioClip>("Sounds/metal_hit"), false, true, true);
+								CreateAudioSource("hitSound", 60f, 1.0f, Resources.Load<AudioClip>("Sounds/metal_hit"), false, true, true);
 							}
 
 							boom = true;
@@ -223,7 +223,7 @@ public class Bullet : MonoBehaviour
 							{
 								if(Sounds.SoundEnabled)
 								{
-									AudioSource audio = CreateAudioSource("hitSound", 60f, 1.0f, Resources.Load<AudioClip>("Sounds/metal_hit"), false, true, true);
+									CreateAudioSource("hitSound", 60f, 1.0f, Resources.Load<AudioClip>("Sounds/metal_hit"), false, true, true);
 								}
 
 								tank.Damage(0);
@@ -236,7 +236,7 @@ public class Bullet : MonoBehaviour
 							{
 								if(Sounds.SoundEnabled)
 								{
-									AudioSource audio = CreateAudioSource("hitSound", 60f, 1.0f, Resources.Load<AudioClip>("Sounds/impact"), false, true, true);	
+									CreateAudioSource("hitSound", 60f, 1.0f, Resources.Load<AudioClip>("Sounds/impact"), false, true, true);	
 								}
 
 								// Main armour penetrated: damage varies by ±25% around the base

@@ -40,7 +40,7 @@ public class DestroyableObject : MonoBehaviour
             {
                 // The sound plays only when a particle prefab is set. The clip is loaded from
                 // Resources at "Sounds/thud".
-                var crashSound = CreateAudioSource("crashSound", 60, 1, Resources.Load<AudioClip>("Sounds/thud"), false, true, true);
+                CreateAudioSource("crashSound", 60, 1, Resources.Load<AudioClip>("Sounds/thud"), false, true, true);
             }
         }
         Destroy(gameObject);

@@ -23,7 +23,6 @@ public class DestroyableTrigger : MonoBehaviour
         {
             Rigidbody rb = other.attachedRigidbody;
             
-            var speed = rb.velocity.magnitude;
             // Momentum p = m * v. For example a mass of 1000 at speed 10 gives 10000; minus a
             // maxDecreaseImpuls of 4000 leaves 6000, which is a speed of 6. Direction is kept.
             float impuls = rb.mass * rb.velocity.magnitude;
@@ -51,7 +50,7 @@ public class DestroyableTrigger : MonoBehaviour
 
             if (Sounds.SoundEnabled)
             {
-                var crashSound = CreateAudioSource("crashSound", 60, 1, Resources.Load<AudioClip>("Sounds/thud"), false, true, true);
+                CreateAudioSource("crashSound", 60, 1, Resources.Load<AudioClip>("Sounds/thud"), false, true, true);
             }
         }
         Destroy(gameObject);

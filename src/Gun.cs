@@ -155,7 +155,7 @@ public class Gun : MonoBehaviour
             addingTurretDispersionKoeff = 2f;
             addingGunDispersionKoeff = 1f;
 
-            GameObject smoke = Instantiate(smokePref, particlePosition.position, particlePosition.rotation);
+            Instantiate(smokePref, particlePosition.position, particlePosition.rotation);
             if(audioSource != null)
             {
                 audioSource.Play();

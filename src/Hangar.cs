@@ -66,7 +66,6 @@ public class Hangar : MonoBehaviour
         }
         for (int i = 0; i < tanksList.Count; i++)
         {
-            var pos = tanksList[i].transform.position;
             // Slides every model 20 units per index, e.g. tank 2 moves 40 units, over 0.5 seconds.
             LeanTween.moveLocalX(tanksList[i].gameObject, tanksList[i].transform.position.x - (20 * currentTankNum), 0.5f).setOnComplete(CheckButtonAccessibility);
         }
@@ -201,7 +200,6 @@ public class Hangar : MonoBehaviour
 
         for (int i = 0; i < tanksList.Count; i++)
         {
-            var pos = tanksList[i].transform.position;
             LeanTween.moveLocalX(tanksList[i].gameObject, tanksList[i].transform.position.x - 20, 0.5f).setOnComplete(CheckButtonAccessibility);
         }
 
@@ -221,7 +219,6 @@ public class Hangar : MonoBehaviour
 
         for (int i = 0; i < tanksList.Count; i++)
         {
-            var pos = tanksList[i].transform.position;
             LeanTween.moveLocalX(tanksList[i].gameObject, tanksList[i].transform.position.x + 20, 0.5f).setOnComplete(CheckButtonAccessibility);
         }
 

@@ -132,13 +132,12 @@ public class TankFactory : MonoBehaviour
     /// </summary>
     public Tank BuildTank(Transform spawnPoint, int num)
     {
-        int rnd = num;
         //build chassis
-        GameObject chassis = Instantiate(tankDetails[rnd].chassisPref, spawnPoint.position, spawnPoint.rotation);
+        GameObject chassis = Instantiate(tankDetails[num].chassisPref, spawnPoint.position, spawnPoint.rotation);
         chassis.name = "Tank";
         ChassisBody chassisBody = chassis.GetComponent<ChassisBody>();
         //build turret
-        GameObject turret = Instantiate(tankDetails[rnd].turretPrefs[Random.Range(0, tankDetails[rnd].turretPrefs.Count)], chassisBody.turretTForm.position, chassisBody.turretTForm.rotation);
+        GameObject turret = Instantiate(tankDetails[num].turretPrefs[Random.Range(0, tankDetails[num].turretPrefs.Count)], chassisBody.turretTForm.position, chassisBody.turretTForm.rotation);
         turret.transform.parent = chassisBody.turretTForm;
         turret.name = "Turret";
         Turret turretBody = turret.GetComponent<Turret>();
@@ -149,7 +148,7 @@ public class TankFactory : MonoBehaviour
         // Health is the sum of the chassis and turret prefab values. The gun adds none.
         tank.health = tank.maxHealth = chassisBody.health + turretBody.health;
         //build gun
-        GameObject gun = Instantiate(tankDetails[rnd].gunPrefs[Random.Range(0, tankDetails[rnd].gunPrefs.Count)], turretBody.gunTForm.position, turretBody.gunTForm.rotation);
+        GameObject gun = Instantiate(tankDetails[num].gunPrefs[Random.Range(0, tankDetails[num].gunPrefs.Count)], turretBody.gunTForm.position, turretBody.gunTForm.rotation);
         gun.transform.parent = turretBody.gunTForm;
         gun.name = "Gun";
         Gun gunBody = gun.GetComponent<Gun>();
