@@ -83,12 +83,12 @@ public class TankFactory : MonoBehaviour
 
         // The enemy AI targets include the player's tank along with the allies. The allied AI
         // targets only the enemies.
-        Tank[] friends1 = new Tank[friends.Length + 1];
+        Tank[] friendsAndPlayer = new Tank[friends.Length + 1];
         for (int i = 0; i < friends.Length; i++)
         {
-            friends1[i] = friends[i];
+            friendsAndPlayer[i] = friends[i];
         }
-        friends1[friends.Length] = playerTank;
+        friendsAndPlayer[friends.Length] = playerTank;
 
         for (int i = 0; i < enemies.Length; i++)
         {
@@ -96,7 +96,7 @@ public class TankFactory : MonoBehaviour
             ai.tank = enemies[i];
             ai.isFriend = false;
 
-            ai.enemies = friends1;
+            ai.enemies = friendsAndPlayer;
             ai.nmpResetTime = 3;
             ai.nextPointRadius = 2;
             ai.brakeRadius = 4;
@@ -156,8 +156,8 @@ public class TankFactory : MonoBehaviour
         turretBody.gun = gunBody;
 
         //label
-        GameObject l = Instantiate<GameObject>(Game.Instance.tankLabelPref);
-        TankLabel label = l.GetComponent<TankLabel>();
+        GameObject labelObject = Instantiate<GameObject>(Game.Instance.tankLabelPref);
+        TankLabel label = labelObject.GetComponent<TankLabel>();
         label.gameObject.SetActive(true);
         tank.tankLabel = label;
         label.parentRT = Game.Instance.tankLabelsContainer;
@@ -169,9 +169,9 @@ public class TankFactory : MonoBehaviour
 
     public Tank BuildPlayerTank(Transform spawnPoint)
     {
-        int rnd = PlayerPrefs.GetInt("CurrentTank", 0);
+        int currentTank = PlayerPrefs.GetInt("CurrentTank", 0);
         //build chassis
-        GameObject chassis = Instantiate(tankDetails[rnd].chassisPref, spawnPoint.position, spawnPoint.rotation);
+        GameObject chassis = Instantiate(tankDetails[currentTank].chassisPref, spawnPoint.position, spawnPoint.rotation);
         chassis.name = "Tank";
         ChassisBody chassisBody = chassis.GetComponent<ChassisBody>();
         //build turret
@@ -179,21 +179,21 @@ public class TankFactory : MonoBehaviour
         int curTurr = -1;
         // These checks run in order and the last set flag wins, so the highest purchased tier
         // applies. With no flags set, curTurr stays -1 and no bonus is given.
-        if(PlayerPrefs.GetInt("t" + rnd + "_t1") == 1)
+        if(PlayerPrefs.GetInt("t" + currentTank + "_t1") == 1)
         {
             curTurr = 0;
         }
-        if (PlayerPrefs.GetInt("t" + rnd + "_t2") == 1)
+        if (PlayerPrefs.GetInt("t" + currentTank + "_t2") == 1)
         {
             curTurr = 1;
         }
-        if (PlayerPrefs.GetInt("t" + rnd + "_t3") == 1)
+        if (PlayerPrefs.GetInt("t" + currentTank + "_t3") == 1)
         {
             curTurr = 2;
         }
 
         // The turret prefab is always index 0. Purchases only scale health.
-        GameObject turret = Instantiate(tankDetails[rnd].turretPrefs[0], chassisBody.turretTForm.position, chassisBody.turretTForm.rotation);
+        GameObject turret = Instantiate(tankDetails[currentTank].turretPrefs[0], chassisBody.turretTForm.position, chassisBody.turretTForm.rotation);
         turret.transform.parent = chassisBody.turretTForm;
         turret.name = "Turret";
         Turret turretBody = turret.GetComponent<Turret>();
@@ -223,21 +223,21 @@ public class TankFactory : MonoBehaviour
         }
 
         int curGun = -1;
-        if (PlayerPrefs.GetInt("t" + rnd + "_g1") == 1)
+        if (PlayerPrefs.GetInt("t" + currentTank + "_g1") == 1)
         {
             curGun = 0;
         }
-        if (PlayerPrefs.GetInt("t" + rnd + "_g2") == 1)
+        if (PlayerPrefs.GetInt("t" + currentTank + "_g2") == 1)
         {
             curGun = 1;
         }
-        if (PlayerPrefs.GetInt("t" + rnd + "_g3") == 1)
+        if (PlayerPrefs.GetInt("t" + currentTank + "_g3") == 1)
         {
             curGun = 2;
         }
 
         //build gun
-        GameObject gun = Instantiate(tankDetails[rnd].gunPrefs[0], turretBody.gunTForm.position, turretBody.gunTForm.rotation);
+        GameObject gun = Instantiate(tankDetails[currentTank].gunPrefs[0], turretBody.gunTForm.position, turretBody.gunTForm.rotation);
         gun.transform.parent = turretBody.gunTForm;
         gun.name = "Gun";
         Gun gunBody = gun.GetComponent<Gun>();
@@ -263,8 +263,8 @@ public class TankFactory : MonoBehaviour
         }
 
         //label
-        GameObject l = Instantiate<GameObject>(Game.Instance.tankLabelPref);
-        TankLabel label = l.GetComponent<TankLabel>();
+        GameObject labelObject = Instantiate<GameObject>(Game.Instance.tankLabelPref);
+        TankLabel label = labelObject.GetComponent<TankLabel>();
         label.gameObject.SetActive(true);
         tank.tankLabel = label;
         label.parentRT = Game.Instance.tankLabelsContainer;

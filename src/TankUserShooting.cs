@@ -49,9 +49,9 @@ public class TankUserShooting : MonoBehaviour
 
         // This is the spread radius at the hit distance. Example: Dispersion 0.6 gives (0.6 + 0.4)
         // * 0.01 * 200 m = 2 m at 200 m. The +0.4 keeps the reticle from collapsing to zero size.
-        float dis = (m_Tank.turret.gun.Dispersion + .4f )* 0.01f * Vector3.Distance(m_Tank.turret.gunTForm.position, aimPoint);
+        float spread = (m_Tank.turret.gun.Dispersion + .4f )* 0.01f * Vector3.Distance(m_Tank.turret.gunTForm.position, aimPoint);
 
-        Vector3 aimPoint2 = aimPoint + m_Tank.turret.transform.up * dis;
+        Vector3 aimPoint2 = aimPoint + m_Tank.turret.transform.up * spread;
      
         Vector3 aimPointOnScreen = TankCam.Instance.cam.WorldToScreenPoint(aimPoint);
         Vector3 aimPoint2OnScreen = TankCam.Instance.cam.WorldToScreenPoint(aimPoint2);

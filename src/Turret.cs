@@ -77,8 +77,8 @@ public class Turret : MonoBehaviour
         }
 
         // The actual turn this step, in degrees, widens the dispersion.
-        float spead = Mathf.Abs(tempAngle - turretAngle);
-        gun.AddTurretDispersion(spead);
+        float turnAngle = Mathf.Abs(tempAngle - turretAngle);
+        gun.AddTurretDispersion(turnAngle);
 
         transform.localRotation = Quaternion.Euler(0, turretAngle, 0);
 
